@@ -1,0 +1,9 @@
+public enum GameState {
+	mainView,
+	stageView,
+	shopView,
+	settingsView,
+	gameView,
+	levelCompletedView,
+	nextLevel
+}
