@@ -58,8 +58,18 @@ public class StagePicker2 : MonoBehaviour, IBeginDragHandler, IEventSystemHandle
         margin = (regionWidth - viewWidth) / 2;
 
         float gap = margin / 2;
-        // amount is zero here, so the width works out to 2 * margin - gap; nothing in this method
-        // adds pages.
+        // One page per stage, side by side, each one view width and a gap apart.
+        LocalDB localDB = GameManager.instance.localDB;
+        for (int i = 0; i < localDB.stages.Count; i++) {
+            LocalDB.Stage stage = localDB.stages[i];
+            StageScript section = Instantiate(prefab).GetComponent<StageScript>();
+            section.transform.SetParent(rTRN);
+            section.Setup(stage.stage_id, i + 1, stage.title, GameManager.instance.themePack.themeList[stage.theme], stage);
+            section.Init(localDB.IsStageLocked(stage), stage.version > LocalDB.VERSION, stage.SecondsTilRelease());
+            section.rTRN.anchoredPosition = new Vector2(margin + i * (viewWidth + gap), 0);
+            stageSections.Add(section);
+            amount++;
+        }
         regionSize.x = viewWidth * amount + gap * (amount-1) + margin * 2;
         rTRN.sizeDelta = regionSize;
 
@@ -83,7 +93,7 @@ public class StagePicker2 : MonoBehaviour, IBeginDragHandler, IEventSystemHandle
         pos = rTRN.anchoredPosition;
 
         // Returns before any page lookup, so an unknown stage leaves the content where it is.
-        if (stageID >= stageSections.Count) {
+        if (index >= stageSections.Count) {
             Debug.Log("Stage index " + stageID + " does not exist, for level id: " + GameManager.instance.playerData.level_id);
             return;
         }

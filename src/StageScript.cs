@@ -75,6 +75,15 @@ public class StageScript : MonoBehaviour {
 
     public void SetupCellsForStage (int stage_id) {
         cells = new List<LevelCellScript>();
+        LocalDB localDB = GameManager.instance.localDB;
+        for (int i = 0; i < stage.levels.Count; i++) {
+            LevelCellScript cell = Instantiate(levelCellPrefab).GetComponent<LevelCellScript>();
+            cell.transform.SetParent(levelGrid.transform);
+            cell.level_id = stage.levels[i];
+            cell.label.text = (i + 1).ToString();
+            cell.UpdateCell(localDB.IsLevelUnlocked(cell.level_id), localDB.IsLevelSolved(cell.level_id));
+            cells.Add(cell);
+        }
     }
 
     public void UpdateStage () {
@@ -101,9 +110,6 @@ public class StageScript : MonoBehaviour {
         if (timeLeft > 0) {
             this.timeLeft = timeLeft;
             notifyButton.SetActive(!RSNotificationManager.instance.NotificationsAccepted());
-            // The notify button is switched off straight after being set, so it never shows from
-            // this path.
-            notifyButton.SetActive(false);
             stageBody.text = LocalizationManager.GetLocalizedValue("SoonReleased", "This stage will be released soon.\n") + "\n" + timeLeft.ToTimeLeft();
 
             illustration.gameObject.SetActive(false);

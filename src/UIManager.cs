@@ -165,6 +165,7 @@ public class UIManager : MonoBehaviour {
     }
 
     public static void UpdateLevel () {
+        instance.levelLabel.text = GameManager.LevelText(GameManager.instance.playerData.level_id);
 	}
 
     public void UpdateSolutions(int solutions) {

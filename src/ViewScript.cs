@@ -32,6 +32,9 @@ public class ViewScript : MonoBehaviour {
 		if (layout != null) {
 			layout.enabled = true;
 		}
+		if (fade != null) {
+			StartCoroutine("ShowFade");
+		}
 	}
 
 	/// <summary>
