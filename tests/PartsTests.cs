@@ -215,11 +215,12 @@ public class PartsTests : GameTest {
         Assert.Throws<FormatException>(() => ADManager.Instance.VideoCallBack("video#yes"));
     }
 
+    // The signed area the triangles cover; each comes out clockwise, so it is negative.
     static float Area (Vector2[] p, int[] t) {
         float sum = 0;
         for (int i = 0; i < t.Length; i += 3) {
             Vector2 a = p[t[i]], b = p[t[i + 1]], c = p[t[i + 2]];
-            sum += Math.Abs((b.x - a.x) * (c.y - a.y) - (b.y - a.y) * (c.x - a.x)) / 2;
+            sum += ((b.x - a.x) * (c.y - a.y) - (b.y - a.y) * (c.x - a.x)) / 2;
         }
         return sum;
     }
@@ -229,7 +230,7 @@ public class PartsTests : GameTest {
         Vector2[] l = { new Vector2(0, 0), new Vector2(2, 0), new Vector2(2, 1), new Vector2(1, 1), new Vector2(1, 2), new Vector2(0, 2) };
         int[] triangles = new Triangulator(l).Triangulate();
         Assert.Equal(12, triangles.Length);
-        Assert.Equal(3, Area(l, triangles), 3);
+        Assert.Equal(-3, Area(l, triangles), 3);
     }
 
     [Fact]
@@ -239,7 +240,7 @@ public class PartsTests : GameTest {
         int[] triangles = triangulator.Triangulate();
         Assert.Equal(-1, triangulator.area);
         Assert.Equal(6, triangles.Length);
-        Assert.Equal(1, Area(clockwise, triangles), 3);
+        Assert.Equal(-1, Area(clockwise, triangles), 3);
         Assert.Empty(new Triangulator(new[] { new Vector2(0, 0), new Vector2(1, 1) }).Triangulate());
         Assert.Empty(new Triangulator(new[] { new Vector2(0, 0), new Vector2(1, 1), new Vector2(2, 2) }).Triangulate());
     }
