@@ -49,7 +49,7 @@ namespace DigIt {
 
         public void StartLevel (int level_id) {
             playerData.level_id = level_id;
-            LocalDB.Stage stage = localDB.stages.Find(s => s.levels.Contains(level_id));
+            LocalDB.Stage stage = localDB.GetStageForLevel(level_id);
             Theme theme = themePack.themeList[stage.theme];
             sandTexture = theme.texture;
             sandColor = theme.sandColor;

@@ -67,8 +67,12 @@ namespace DigIt {
             return 0;
         }
 
+        public Stage GetStageForLevel (int level_id) {
+            return stages.Find(s => s.levels.Contains(level_id));
+        }
+
         public int GetStageIDforLevel (int level_id) {
-            Stage stage = stages.Find(s => s.levels.Contains(level_id));
+            Stage stage = GetStageForLevel(level_id);
             return stage == null ? 0 : stage.stage_id;
         }
 
@@ -86,7 +90,7 @@ namespace DigIt {
         }
 
         public bool IsLevelUnlocked (int level_id) {
-            Stage stage = stages.Find(s => s.levels.Contains(level_id));
+            Stage stage = GetStageForLevel(level_id);
             int i = stage.levels.IndexOf(level_id);
             return IsLevelSolved(level_id) || (i == 0 ? !IsStageLocked(stage) : IsLevelSolved(stage.levels[i - 1]));
         }
