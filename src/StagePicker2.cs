@@ -133,8 +133,8 @@ public class StagePicker2 : MonoBehaviour, IBeginDragHandler, IEventSystemHandle
         }
 
         // Starts on the page before the one being unlocked, so the coroutine can scroll into it;
-        // this reads index i - 1, which requires stageID to be at least 2.
-        pos.x = -(stageSections[i-1].rTRN.anchoredPosition.x - margin);
+        // the first stage has no page before it and starts on its own.
+        pos.x = -(stageSections[Mathf.Max(i-1, 0)].rTRN.anchoredPosition.x - margin);
         rTRN.anchoredPosition = pos;
 
         if (leftButton != null) leftButton.gameObject.SetActive(false);
