@@ -224,6 +224,7 @@ public class StagePicker2 : MonoBehaviour, IBeginDragHandler, IEventSystemHandle
             UpdateScroll();
         } else {
             pos.x = aimPosX;
+            UpdateScroll();
             UpdateButtons();
         }
     }
