@@ -76,13 +76,13 @@ public class PushItem : MonoBehaviour {
     string SaveImageCache(string url , byte[] data){
         // The file name is the URL's hash code. OnClick rebuilds the same path to find cached
         // files, so both places must use the same formula.
-        string p = imageCachePath + ((string)url).GetHashCode()+".png";
+        string p = imageCachePath + url.GetHashCode()+".png";
         System.IO.File.WriteAllBytes(p , data);
         return p;
     }
 
     string SaveVideoCache(string url , byte[] data){
-        string p = videoCachePath + ((string)url).GetHashCode()+".mp4";
+        string p = videoCachePath + url.GetHashCode()+".mp4";
         System.IO.File.WriteAllBytes(p , data);
         return p;
     }
@@ -110,7 +110,7 @@ public class PushItem : MonoBehaviour {
         bindObj.transform.localScale = Vector3.zero;
 
         if(IsVideoLink(xyxItem.icon)){
-            string p = videoCachePath + ((string)xyxItem.icon).GetHashCode()+".mp4";
+            string p = videoCachePath + xyxItem.icon.GetHashCode()+".mp4";
             if(System.IO.File.Exists(p)){
                 Debug.Log("PushItem OnClick : " + p);
                 videoPlayer.enabled = true;
@@ -120,7 +120,7 @@ public class PushItem : MonoBehaviour {
                 return;
             }
         }else{
-            string p = imageCachePath + ((string)xyxItem.icon).GetHashCode()+".png";
+            string p = imageCachePath + xyxItem.icon.GetHashCode()+".png";
             if(System.IO.File.Exists(p)){
                 Debug.Log("PushItem OnClick : " + p);
                 // A cached image is still loaded through WWW, using a file URL.

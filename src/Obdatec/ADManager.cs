@@ -57,8 +57,8 @@ namespace Obdatec{
 			// 1080-wide screen gives 540. A zero design size throws.
 			int _width = width * Screen.width / WINSIZE_Width;
 			int _height = height * Screen.height / WINSIZE_Height;
-			int _x = (int) (x * Screen.width / WINSIZE_Width);
-			int _y = (int) (y * Screen.height / WINSIZE_Height);
+			int _x = x * Screen.width / WINSIZE_Width;
+			int _y = y * Screen.height / WINSIZE_Height;
 			
 			OpenAd (adName , _width , _height , _x , _y);
 		}
