@@ -69,7 +69,6 @@ public class StarParty : MonoBehaviour {
 
         for (int i = 0; i < amount; i++) {
             GameObject go = Instantiate(particlePrefab.gameObject);
-            RectTransform rTRN = go.transform as RectTransform;
             go.transform.SetParent(transform);
             go.SetActive(true);
             go.transform.localScale = Vector3.one;
