@@ -20,14 +20,14 @@ public class LevelCompleteView : ViewScript {
 	}
 
 	/// <summary>
-	/// A sectionLevel above 0 is the stage that this completion unlocks.
+	/// An unlockedStageID above 0 is the stage that this completion unlocks.
 	/// </summary>
-	public void Show (int level_id, int sectionLevel, int numSolvedLevels) {
+	public void Show (int level_id, int unlockedStageID, int numSolvedLevels) {
 		Show();
 		levelLabel.text = GameManager.LevelText(level_id);
 		solvedLabel.text = numSolvedLevels.ToString();
-		if (sectionLevel > 0) {
-			StageView.instance.Unlock(sectionLevel);
+		if (unlockedStageID > 0) {
+			StageView.instance.Unlock(unlockedStageID);
 		}
 	}
 }

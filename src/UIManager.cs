@@ -122,9 +122,9 @@ public class UIManager : MonoBehaviour {
         Debug.Log("solved " + numSolvedLevels+" of " + numStageLevels);
 
         firstSession = false;
-        int sectionLevel = GameManager.instance.localDB.NextStageWillBeUnlocked();
+        int unlockedStageID = GameManager.instance.localDB.NextStageWillBeUnlocked();
 
-        LevelCompleteView.instance.Show(GameManager.instance.playerData.level_id, sectionLevel, numSolvedLevels );
+        LevelCompleteView.instance.Show(GameManager.instance.playerData.level_id, unlockedStageID, numSolvedLevels );
         LevelCompleteView.instance.crossPromoEnabled = true;
         // The prompt appears only when this completion was a first solve that made every stage
         // level solved. Cross-promo is turned off in that case.
