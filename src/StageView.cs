@@ -44,21 +44,21 @@ public class StageView : ViewScript {
         yield return new WaitForEndOfFrame();
 
         if (levelButton != null) {
-            float a = levelButton.transform.localPosition.y;
-            Debug.Log("levelButton position: " + a);
+            float cellY = levelButton.transform.localPosition.y;
+            Debug.Log("levelButton position: " + cellY);
             Transform levelGrid = levelButton.transform.parent;
-            float b = a + levelGrid.localPosition.y;
+            float cellYInStage = cellY + levelGrid.localPosition.y;
             Debug.Log("levelGrid position: " + levelGrid.localPosition);
             Transform stageObject = levelGrid.parent;
-            float c = b + stageObject.localPosition.y;
+            float cellYInContent = cellYInStage + stageObject.localPosition.y;
             Debug.Log("stageObject position: " + (stageObject.localPosition + layout.padding.top * Vector3.up));
             RectTransform tRN = layout.transform as RectTransform;
             float viewHeight = (layout.transform.parent as RectTransform).rect.height;
             // Sums the local y offsets of cell, grid and stage, adds half the view height, and
             // clamps to 0 through minus the content height.
-            float d = Mathf.Min(Mathf.Max(c + viewHeight/2, -tRN.rect.height), 0f);
-            Debug.Log("Cell position: " + (-d));
-            tRN.anchoredPosition = Vector2.down * d;
+            float contentY = Mathf.Min(Mathf.Max(cellYInContent + viewHeight/2, -tRN.rect.height), 0f);
+            Debug.Log("Cell position: " + (-contentY));
+            tRN.anchoredPosition = Vector2.down * contentY;
         }
     }
 }
