@@ -36,33 +36,33 @@ public class StarParticle : MonoBehaviour {
         float h1 = rectTransform.rect.width * 1f / perimeter;
         float h2 = rectTransform.rect.height * 1f / perimeter;
 
-        // Jitter can push pos past 1; the last branch then extrapolates slightly beyond the left
-        // edge.
-        float pos = perimeterPos + Random.value * 0.1f;
+        // Jitter can push jitteredPos past 1; the last branch then extrapolates slightly beyond
+        // the left edge.
+        float jitteredPos = perimeterPos + Random.value * 0.1f;
 
-        if (pos <= h1) {
+        if (jitteredPos <= h1) {
             Vector3 pos1 = rectTransform.position + Vector3.right * -0.5f * rectTransform.rect.width * scale + Vector3.up * 0.5f * rectTransform.rect.height * scale;
             Vector3 pos2 = (rectTransform.position + Vector3.right * 0.5f * rectTransform.rect.width * scale) + Vector3.up * 0.5f * rectTransform.rect.height * scale;
             
-            this.pos = GetPos(pos1, pos2, 0, h1, pos);
+            this.pos = GetPos(pos1, pos2, 0, h1, jitteredPos);
         }
-        else if (pos <= h1 + h2) {
+        else if (jitteredPos <= h1 + h2) {
             Vector3 pos1 = rectTransform.position + Vector3.right * 0.5f * rectTransform.rect.width * scale + Vector3.up * 0.5f * rectTransform.rect.height * scale;
             Vector3 pos2 = (rectTransform.position + Vector3.right * 0.5f * rectTransform.rect.width * scale) + Vector3.up * -0.5f * rectTransform.rect.height * scale;
             
-            this.pos = GetPos(pos1, pos2, h1, h1 + h2, pos);
+            this.pos = GetPos(pos1, pos2, h1, h1 + h2, jitteredPos);
         }
-        else if (pos <= h1 + h2 + h1) {
+        else if (jitteredPos <= h1 + h2 + h1) {
             Vector3 pos1 = rectTransform.position + Vector3.right * 0.5f * rectTransform.rect.width * scale + Vector3.up * -0.5f * rectTransform.rect.height * scale;
             Vector3 pos2 = (rectTransform.position + Vector3.right * -0.5f * rectTransform.rect.width * scale) + Vector3.up * -0.5f * rectTransform.rect.height * scale;
             
-            this.pos = GetPos(pos1, pos2, h1 + h2, h1 + h2 + h1, pos);
+            this.pos = GetPos(pos1, pos2, h1 + h2, h1 + h2 + h1, jitteredPos);
         }
         else {
             Vector3 pos1 = rectTransform.position + Vector3.right * -0.5f * rectTransform.rect.width * scale + (Vector3.up * -0.5f * rectTransform.rect.height * scale);
             Vector3 pos2 = (rectTransform.position + Vector3.right * -0.5f * rectTransform.rect.width * scale) + Vector3.up * 0.5f * rectTransform.rect.height * scale;
 
-            this.pos = GetPos(pos1, pos2, h1 + h2 + h1, 1, pos);
+            this.pos = GetPos(pos1, pos2, h1 + h2 + h1, 1, jitteredPos);
         }
         
 
